@@ -20,7 +20,7 @@ internal static class CodeStrings
 
     /// <summary>
     /// Keys have the form "Namespace.Type::Method". Every declared overload with that name gets the
-    /// same map, and a key without "::" throws here and stops the remaining entries.
+    /// same map; a key without "::" is logged and skipped like an unknown type.
     /// </summary>
     public static void Patch(Harmony harmony)
     {
@@ -29,7 +29,7 @@ internal static class CodeStrings
         {
             if (kv.Key.StartsWith("_")) continue; // notes
             int at = kv.Key.LastIndexOf("::", StringComparison.Ordinal);
-            var t = AccessTools.TypeByName(kv.Key.Substring(0, at));
+            var t = at < 0 ? null : AccessTools.TypeByName(kv.Key.Substring(0, at));
             string mname = kv.Key.Substring(at + 2);
             if (t == null) { Plugin.Log.LogWarning("нет типа: " + kv.Key); continue; }
             foreach (var m in AccessTools.GetDeclaredMethods(t))

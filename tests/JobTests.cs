@@ -55,7 +55,18 @@ public class JobTests
     }
 
     [Fact]
-    public void CodeConstantIsTranslated() => Assert.Equal("Тележка пуста.", SemiFunc.EmptyCartMessage());
+    public void CodeConstantIsTranslated()
+    {
+        Assert.Equal("Тележка пуста.", SemiFunc.EmptyCartMessage());
+        // a key without "::" is skipped, and the entries after it are still patched
+        var code = AccessTools.TypeByName("REPOFurry.CodeStrings");
+        string path = Path.GetTempFileName();
+        File.WriteAllText(path, "{ \"SemiFunc.EmptyCartMessage\": {}, \"SemiFunc::EmptyCartMessage\": { \"The cart is empty.\": \"Тележка пуста.\" } }");
+        int before = (int)AccessTools.Field(code, "Patched").GetValue(null);
+        AccessTools.Method(code, "Load").Invoke(null, new object[] { path });
+        AccessTools.Method(code, "Patch").Invoke(null, new object[] { new Harmony("tests") });
+        Assert.Equal(before + 1, (int)AccessTools.Field(code, "Patched").GetValue(null));
+    }
 
     [Fact]
     public void TablesGetTheirEntriesAfterTheGameOverrides()
