@@ -44,7 +44,7 @@ internal static class CodeStrings
         }
     }
 
-    static System.Collections.Generic.IEnumerable<CodeInstruction> Transpiler(System.Collections.Generic.IEnumerable<CodeInstruction> code, MethodBase original)
+    static IEnumerable<CodeInstruction> Transpiler(IEnumerable<CodeInstruction> code, MethodBase original)
     {
         byMethod.TryGetValue(original, out var strings);
         foreach (var ci in code)

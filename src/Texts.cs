@@ -56,7 +56,7 @@ static class TmpTextSetter { static void Prefix(ref string value) { value = Text
 [HarmonyPatch]
 static class TmpSetText
 {
-    static System.Collections.Generic.IEnumerable<System.Reflection.MethodBase> TargetMethods()
+    static IEnumerable<System.Reflection.MethodBase> TargetMethods()
     {
         // Only these two overloads are hooked; the others are left as they are.
         foreach (var args in new[] { new[] { typeof(string) }, new[] { typeof(string), typeof(bool) } })
