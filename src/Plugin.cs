@@ -56,9 +56,8 @@ public class Plugin : BaseUnityPlugin
     internal static void Safe(string what, Action a)
     {
         try { a(); }
-        catch (Exception e)
         // one shaky sweep must not kill the next
-        { Log.LogError($"{what}: {e}"); }
+        catch (Exception e) { Log.LogError($"{what}: {e}"); }
     }
 }
 

@@ -25,8 +25,8 @@ internal static class Texts
         if (string.IsNullOrEmpty(s) || exact.Count == 0) return s;
         if (exact.TryGetValue(s, out var t)) return t;
         var tr = s.Trim();
-        // A padded match keeps its padding: "  Start\n" with "Start" mapped to "Старт" gives "
-        // Старт\n".
+        // A padded match keeps its padding: "  Start\n" with "Start" mapped to "Старт" gives
+        // "  Старт\n".
         if (tr.Length != s.Length && tr.Length > 0 && exact.TryGetValue(tr, out t))
             return s.Substring(0, s.IndexOf(tr, StringComparison.Ordinal)) + t + s.Substring(s.IndexOf(tr, StringComparison.Ordinal) + tr.Length);
         return s;
